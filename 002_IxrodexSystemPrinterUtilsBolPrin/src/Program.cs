@@ -215,7 +215,7 @@ namespace Ixrodex.System.PrinterUtils.BolPrinterInstaller
                     // Only a Bol-vendor device that is not yet installed gets a queue. All such
                     // devices share the single queue name "BOLUSB", so with two matching devices
                     // the second install replaces the first.
-                    if (device.Vendor == PrinterVendorCode.Bol && !device.IsInstalled)
+                    if (device.Vendor == Ixrodex.System.PrinterUtils.UsbPrint.Helpers.IsaPnpHelper.Vendor.TOSHIBA_TEC && !device.IsInstalled)
                     {
                         // Any existing "BOLUSB" queue is removed first so the install below starts
                         // from a known state. A failure here, for example because no such queue

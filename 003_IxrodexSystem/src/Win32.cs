@@ -310,6 +310,7 @@ namespace Ixrodex.System
           /// that is too small.
           /// </summary>
           internal const Int32 ERROR_INSUFFICIENT_BUFFER = 0x0000007A;
+          internal const Int32 ERROR_SUCCESS = 0x00000000;
           /// <summary>
           /// Restituisce un handle ai dispositivi del tipo desiderato.
           /// </summary>
