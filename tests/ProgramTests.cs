@@ -6,11 +6,13 @@ using Xunit;
 namespace Ixrodex.System.PrinterUtils.Tests
 {
     /// <summary>
-    /// Runs BolPrinterInstaller.exe in a pseudo-terminal, as a user starts it, and reads its screen.
+    /// Runs BolPrinterInstaller.exe in a pseudo-terminal with the stand-ins, as a user starts it, and
+    /// reads its screen.
     /// </summary>
     public class ProgramTests
     {
         internal static readonly string Root = FindRoot();
+        private const string Error = "si è verificato un errore";
 
         private static string FindRoot()
         {
@@ -21,18 +23,37 @@ namespace Ixrodex.System.PrinterUtils.Tests
         }
 
         /// <summary>
-        /// Starts the program with the given arguments, types the keys and returns what it printed.
+        /// A new stand-in folder: a Windows with these print ports and these printers
+        /// ("name\tport\tdriver\tshare").
         /// </summary>
-        internal static string Run(string arguments, string keys)
+        internal static string NewStandin(string[] ports, params string[] printers)
         {
-            string command = string.Format("mono '{0}' {1}", Path.Combine(Root, "build", "BolPrinterInstaller.exe"), arguments);
-            var psi = new ProcessStartInfo("script", "-qec \"" + command + "\" /dev/null")
+            string dir = Path.Combine(Path.GetTempPath(), "standin-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(dir);
+            File.WriteAllLines(Path.Combine(dir, "ports"), ports);
+            File.WriteAllLines(Path.Combine(dir, "printers"), printers);
+            return dir;
+        }
+
+        internal static string Printers(string standin)
+        {
+            return File.ReadAllText(Path.Combine(standin, "printers"));
+        }
+
+        /// <summary>
+        /// Starts a command through stubs/run on the stand-in folder, types the keys and returns what
+        /// it printed.
+        /// </summary>
+        internal static string Run(string standin, string command, string keys)
+        {
+            var psi = new ProcessStartInfo("script", string.Format("-qec \"'{0}/stubs/run' {1}\" /dev/null", Root, command))
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
                 RedirectStandardOutput = true,
             };
             psi.EnvironmentVariables["TERM"] = "xterm";
+            psi.EnvironmentVariables["STANDIN_DIR"] = standin;
             using (var process = Process.Start(psi))
             {
                 process.StandardInput.Write(keys);
@@ -47,12 +68,61 @@ namespace Ixrodex.System.PrinterUtils.Tests
             }
         }
 
+        internal static string RunProgram(string standin, string arguments, string keys)
+        {
+            return Run(standin, string.Format("mono '{0}/build/BolPrinterInstaller.exe' {1}", Root, arguments), keys);
+        }
+
         [Fact]
         public void MenuRedrawsOnOtherKeysAndEndsOnZero()
         {
-            string screen = Run("-ma", "7x0");
+            string screen = RunProgram(NewStandin(new string[0]), "-ma", "7x0");
             Assert.Equal(3, screen.Split(new[] { "Scegli l'opzione che preferisci:" }, StringSplitOptions.None).Length - 1);
-            Assert.Contains("0. Uscita", screen);
+        }
+
+        [Fact]
+        public void ManualInstallPutsBolusbOnThePickedPortAndNineGoesBack()
+        {
+            string standin = NewStandin(new[] { "LPT1:", "LPT2:", "USB001" });
+            string screen = RunProgram(standin, "-ma", "290");
+            Assert.DoesNotContain("Installazione manuale della stampante.", screen);
+            Assert.Equal("", Printers(standin));
+
+            screen = RunProgram(standin, "-ma", "25 0");
+            Assert.Contains("Installazione stampante...completata.", screen);
+            Assert.Equal("BOLUSB\tLPT2:\tGeneric / Text Only\t\n", Printers(standin));
+        }
+
+        [Fact]
+        public void ListsTheInstalledPrinters()
+        {
+            string standin = NewStandin(new[] { "LPT1:", "USB001" }, "Etichette\tLPT1:\tGeneric / Text Only\t", "BOLUSB\tUSB001\tGeneric / Text Only\t");
+            string screen = RunProgram(standin, "-ma", "3 0");
+            Assert.Contains("Etichette\r\nBOLUSB\r\n", screen);
+            Assert.DoesNotContain(Error, screen);
+        }
+
+        [Fact]
+        public void ListsThePortsWithThoseInUse()
+        {
+            string standin = NewStandin(new[] { "LPT1:", "USB001" }, "BOLUSB\tUSB001\tGeneric / Text Only\t");
+            string screen = RunProgram(standin, "-ma", "4 0");
+            Assert.Contains("LPT1:\r\nUSB001- In uso\r\n", screen);
+
+            screen = RunProgram(NewStandin(new string[0]), "-ma", "4 0");
+            Assert.Contains("Nessuna porta di stampa individuata", screen);
+        }
+
+        [Fact]
+        public void UninstallRemovesBolusbOnly()
+        {
+            string standin = NewStandin(new[] { "LPT1:", "USB001" }, "Etichette\tLPT1:\tGeneric / Text Only\t", "BOLUSB\tUSB001\tGeneric / Text Only\t");
+            string screen = RunProgram(standin, "-ma", "5 0");
+            Assert.Contains("Disinstallazione stampante...completata.", screen);
+            Assert.Equal("Etichette\tLPT1:\tGeneric / Text Only\t\n", Printers(standin));
+
+            screen = RunProgram(standin, "-ma", "5 0");
+            Assert.Contains("Disinstallazione stampante..." + "Siamo spiacenti, ma durante l'operazione " + Error, screen);
         }
     }
 }

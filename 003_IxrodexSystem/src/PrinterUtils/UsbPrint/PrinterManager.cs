@@ -40,8 +40,8 @@ namespace Ixrodex.System.PrinterUtils.UsbPrint
             //Prima lettura per ottenere la dimensione del buffer
             if (Win32.EnumPrinters(flags, null, 2, IntPtr.Zero, 0, ref cbNeeded, ref cReturned))
             {
-                //Teoricamente la prima chiamata fallisce sempre
-                yield return null;
+                //Riesce senza buffer solo se non c'è nessuna stampante installata
+                yield break;
             }
             // The first call passes no buffer, so the only expected failure is
             // ERROR_INSUFFICIENT_BUFFER with cbNeeded set; any other error ends the sequence with
