@@ -1,7 +1,7 @@
 # Builds the three parts into build/ and the stand-ins for Windows into build/stubs/, then runs the tests.
 STUBS = build/stubs
 
-all: $(STUBS)/winspool.drv $(STUBS)/rundll32.exe
+all: $(STUBS)/winspool.drv $(STUBS)/rundll32.exe $(STUBS)/setupapi.dll
 	dotnet build BolPrinterInstaller.slnx
 
 # Windows finds a DLL whatever the case of its name: Win32.cs imports both winspool.drv and winspool.Drv.
@@ -12,6 +12,10 @@ $(STUBS)/winspool.drv: stubs/winspool.c stubs/winspool.h
 
 $(STUBS)/rundll32.exe: stubs/rundll32.c stubs/winspool.h $(STUBS)/winspool.drv
 	gcc -Wall -o $@ $< -L$(STUBS) -l:winspool.drv -Wl,-rpath,'$$ORIGIN'
+
+$(STUBS)/setupapi.dll: stubs/setupapi.c
+	mkdir -p $(STUBS)
+	gcc -Wall -shared -fPIC -o $@ $<
 
 test: all
 	stubs/run dotnet test BolPrinterInstaller.slnx --no-build

@@ -13,6 +13,7 @@ namespace Ixrodex.System.PrinterUtils.Tests
     {
         internal static readonly string Root = FindRoot();
         private const string Error = "si è verificato un errore";
+        private const string NothingToInstall = "Non c'è nessuna stampante accesa che necessiti dell'installazione.";
 
         private static string FindRoot()
         {
@@ -71,6 +72,40 @@ namespace Ixrodex.System.PrinterUtils.Tests
         internal static string RunProgram(string standin, string arguments, string keys)
         {
             return Run(standin, string.Format("mono '{0}/build/BolPrinterInstaller.exe' {1}", Root, arguments), keys);
+        }
+
+        /// <summary>
+        /// Plugs a USB printer in through its stand-in.
+        /// </summary>
+        internal static void Connect(string standin, string vendor, string product, string serial, string port)
+        {
+            Run(standin, string.Format("mono '{0}/build/stubs/UsbPrinter.exe' {1} {2} {3} {4}", Root, vendor, product, serial, port), "");
+        }
+
+        [Fact]
+        public void AutomaticInstallPutsBolusbOnTheBolPrinterOnce()
+        {
+            string standin = NewStandin(new[] { "LPT1:" });
+            Connect(standin, "08A6", "0051", "B0001", "USB001");
+            string screen = RunProgram(standin, "", " ");
+            Assert.Contains("Installazione stampante...completata.", screen);
+            Assert.Equal("BOLUSB\tUSB001\tGeneric / Text Only\t\n", Printers(standin));
+
+            screen = RunProgram(standin, "-ma", "1 0");
+            Assert.Contains("Installazione automatica della stampante.", screen);
+            Assert.Contains(NothingToInstall, screen);
+            Assert.Equal("BOLUSB\tUSB001\tGeneric / Text Only\t\n", Printers(standin));
+        }
+
+        [Fact]
+        public void AutomaticInstallLeavesOtherVendorsAlone()
+        {
+            string standin = NewStandin(new[] { "LPT1:" });
+            Assert.Contains(NothingToInstall, RunProgram(standin, "", " "));
+
+            Connect(standin, "04B8", "0005", "E0001", "USB001");
+            Assert.Contains(NothingToInstall, RunProgram(standin, "", " "));
+            Assert.Equal("", Printers(standin));
         }
 
         [Fact]
