@@ -40,6 +40,15 @@ namespace Ixrodex.System.PrinterUtils.Tests
         }
 
         [Fact]
+        public void DriversAreThoseThatTheInstallBrings()
+        {
+            string standin = UseStandin(new[] { "LPT1:" });
+            Assert.Empty(DriverManager.GetAll());
+            ProgramTests.RunProgram(standin, "-ma", "24 0");
+            Assert.Equal(new[] { "Generic / Text Only" }, DriverManager.GetAll().Select(d => d.Name));
+        }
+
+        [Fact]
         public void PortsAreListedByNameWithTheirState()
         {
             UseStandin(new[] { "USB001", "LPT1:" }, "BOLUSB\tUSB001\tGeneric / Text Only\t");

@@ -460,6 +460,27 @@ namespace Ixrodex.System
           [DllImport("winspool.drv", CharSet = CharSet.Auto, SetLastError = true)]
           internal static extern bool EnumPrinters(PrinterEnumFlags Flags, String Name, UInt32 Level, IntPtr pPrinterEnum, UInt32 cbBuf, ref UInt32 pcbNeeded, ref UInt32 pcReturned);
           /// <summary>
+          /// Informazioni su un driver di stampa.
+          /// </summary>
+          [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
+          internal struct DRIVER_INFO_1
+          {
+            internal string pName;
+          }
+          /// <summary>
+          /// Restituisce l'elenco dei driver di stampa installati.
+          /// </summary>
+          /// <param name="pName">NULL.</param>
+          /// <param name="pEnvironment">NULL.</param>
+          /// <param name="Level">1.</param>
+          /// <param name="pDriverInfo">Buffer.</param>
+          /// <param name="cbBuf">Dimensione del buffer.</param>
+          /// <param name="pcbNeeded">Nuova dimensione richiesta per il buffer.</param>
+          /// <param name="pcReturned">Numero di driver in pDriverInfo.</param>
+          /// <returns>0 Error, 1 Success.</returns>
+          [DllImport("winspool.drv", CharSet = CharSet.Auto, SetLastError = true)]
+          internal static extern bool EnumPrinterDrivers(String pName, String pEnvironment, UInt32 Level, IntPtr pDriverInfo, UInt32 cbBuf, ref UInt32 pcbNeeded, ref UInt32 pcReturned);
+          /// <summary>
           /// Installa una stampante.
           /// </summary>
           /// <param name="pName">NULL.</param>
