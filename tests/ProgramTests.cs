@@ -47,7 +47,8 @@ namespace Ixrodex.System.PrinterUtils.Tests
         /// </summary>
         internal static string Run(string standin, string command, string keys)
         {
-            var psi = new ProcessStartInfo("script", string.Format("-qec \"'{0}/stubs/run' {1}\" /dev/null", Root, command))
+            command = string.Format("'{0}/stubs/run' {1}", Root, command).Replace("\"", "\\\"");
+            var psi = new ProcessStartInfo("script", "-qec \"" + command + "\" /dev/null")
             {
                 UseShellExecute = false,
                 RedirectStandardInput = true,
@@ -106,6 +107,17 @@ namespace Ixrodex.System.PrinterUtils.Tests
             Connect(standin, "04B8", "0005", "E0001", "USB001");
             Assert.Contains(NothingToInstall, RunProgram(standin, "", " "));
             Assert.Equal("", Printers(standin));
+        }
+
+        [Fact]
+        public void CommittingTheSetupStartsTheAutomaticInstall()
+        {
+            string standin = NewStandin(new[] { "LPT1:" });
+            Connect(standin, "08A6", "0051", "B0001", "USB001");
+            // The program that the installer class starts outlives the setup: the terminal stays
+            // until the printer is installed.
+            Run(standin, string.Format("sh -c \"mono '{0}/build/stubs/SetupHost.exe' '{0}/build/BolPrinterInstallerClass.dll' && until grep -qs BOLUSB $STANDIN_DIR/printers; do sleep 0.2; done\"", Root), "");
+            Assert.Equal("BOLUSB\tUSB001\tGeneric / Text Only\t\n", Printers(standin));
         }
 
         [Fact]
