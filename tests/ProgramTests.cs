@@ -114,9 +114,9 @@ namespace Ixrodex.System.PrinterUtils.Tests
         {
             string standin = NewStandin(new[] { "LPT1:" });
             Connect(standin, "08A6", "0051", "B0001", "USB001");
-            // The program that the installer class starts outlives the setup: the terminal stays
-            // until the printer is installed.
-            Run(standin, string.Format("sh -c \"mono '{0}/build/stubs/SetupHost.exe' '{0}/build/BolPrinterInstallerClass.dll' && until grep -qs BOLUSB $STANDIN_DIR/printers; do sleep 0.2; done\"", Root), "");
+            // The setup keeps the terminal until the program that the installer class starts ends.
+            string screen = Run(standin, string.Format("mono '{0}/build/stubs/SetupHost.exe' '{0}/build/BolPrinterInstallerClass.dll'", Root), " ");
+            Assert.Contains("Installazione stampante...completata.", screen);
             Assert.Equal("BOLUSB\tUSB001\tGeneric / Text Only\t\n", Printers(standin));
         }
 

@@ -6,9 +6,12 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Diagnostics;
 using System.Configuration.Install;
 using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Threading;
 
 static class SetupHost
 {
@@ -37,6 +40,26 @@ static class SetupHost
             foreach (string step in Steps)
                 typeof(Installer).GetMethod(step, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Invoke(installer, new object[] { state });
         }
+        // On Windows a program that an installer starts gets a console of its own; here it shares
+        // this terminal, so the setup keeps the terminal until those programs have ended.
+        while (Process.GetProcesses().Any(IsChild))
+            Thread.Sleep(200);
         return 0;
+    }
+
+    // /proc/PID/stat holds "PID (NAME) STATE PPID ..."; a process may end while it is read, and
+    // one that has ended stays as a zombie (state Z) until it is reaped.
+    private static bool IsChild(Process process)
+    {
+        try
+        {
+            string stat = File.ReadAllText("/proc/" + process.Id + "/stat");
+            string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
+            return fields[0] != "Z" && fields[1] == Process.GetCurrentProcess().Id.ToString();
+        }
+        catch (IOException)
+        {
+            return false;
+        }
     }
 }
