@@ -36,6 +36,8 @@ namespace Ixrodex.System.PrinterUtils.Tests
             Assert.True(PrinterManager.Uninstall("Alfa"));
             Assert.False(PrinterManager.Exists("Alfa"));
             Assert.True(PrinterManager.Exists("Zeta"));
+            // A call that fails while the list is read leaves its error behind; the list still ends.
+            Assert.Equal(new[] { false }, PrinterManager.Enumerate().Select(p => PrinterManager.Exists("Alfa")).ToArray());
             Assert.Throws<Exception>(() => PrinterManager.Uninstall("Alfa"));
         }
 

@@ -33,9 +33,11 @@ namespace Ixrodex.System.PrinterUtils.BolPrinterInstallerClass
             };
 
             // With UseShellExecute false, FileName must be a file path to an executable. The
-            // process is started but not awaited, so setup finishes while it runs.
+            // process is started but not awaited, so setup finishes while it runs; only its handle
+            // is released here.
             p.StartInfo.UseShellExecute = false;
             p.Start();
+            p.Dispose();
 
             base.OnCommitted(savedState);
         }

@@ -391,7 +391,7 @@ namespace Ixrodex.System
           /// <param name="pData">Dati ottenuti in precedenza tramite GetPreparsedData.</param>
           /// <returns>0 Error, 1 Success.</returns>
           [DllImport("hid.dll", SetLastError = true)]
-          internal static extern bool HidD_FreePreparsedData(ref IntPtr pData);
+          internal static extern bool HidD_FreePreparsedData(IntPtr pData);
           /// <summary>
           /// Restituisce le info sul VendorId/ProductId/Version.
           /// </summary>
@@ -415,7 +415,7 @@ namespace Ixrodex.System
           /// <param name="BufferLength">Lunghezza del buffer.</param>
           /// <returns>0 Error, 1 Success.</returns>
           [DllImport("hid.dll", SetLastError = true)]
-          internal static extern bool HidD_GetManufacturerString(IntPtr HidDeviceObject, Byte[] Buffer, UInt64 BufferLength);
+          internal static extern bool HidD_GetManufacturerString(IntPtr HidDeviceObject, Byte[] Buffer, UInt32 BufferLength);
           /// <summary>
           /// Restituisce la descrizione testuale del prodotto del device.
           /// </summary>
@@ -424,7 +424,7 @@ namespace Ixrodex.System
           /// <param name="BufferLength">Lunghezza del buffer.</param>
           /// <returns>0 Error, 1 Success.</returns>
           [DllImport("hid.dll", SetLastError = true)]
-          internal static extern bool HidD_GetProductString(IntPtr HidDeviceObject, Byte[] Buffer, UInt64 BufferLength);
+          internal static extern bool HidD_GetProductString(IntPtr HidDeviceObject, Byte[] Buffer, UInt32 BufferLength);
           /// <summary>
           /// Restituisce il numero di serie del produttore del device.
           /// </summary>
@@ -433,7 +433,7 @@ namespace Ixrodex.System
           /// <param name="BufferLength">Lunghezza del buffer.</param>
           /// <returns>0 Error, 1 Success.</returns>
           [DllImport("hid.dll", SetLastError = true)]
-          internal static extern bool HidD_GetSerialNumberString(IntPtr HidDeviceObject, Byte[] Buffer, UInt64 BufferLength);
+          internal static extern bool HidD_GetSerialNumberString(IntPtr HidDeviceObject, Byte[] Buffer, UInt32 BufferLength);
           /// <summary>
           /// Restituisce i parametri sulle porte installate sul sistema.
           /// </summary>

@@ -53,42 +53,48 @@ namespace Ixrodex.System.PrinterUtils.UsbPrint
             //Se sono qui vuol dire che il buffer non era sufficiente (normale)
             //Allora rileggo con la dimensione corretta
             IntPtr pAddr = Marshal.AllocHGlobal((int)cbNeeded);
-            // The second call reuses cbNeeded as both the buffer size and the out value; if
-            // printers were added between the two calls this call can fail again and the loop is
-            // skipped.
-            if (Win32.EnumPrinters(flags, null, 2, pAddr, cbNeeded, ref cbNeeded, ref cReturned))
+            try
             {
-                IntPtr currentItemPtr = pAddr;
-
-                //Elementi letti
-                Type type = typeof(Win32.PRINTER_INFO_2);
-                // PRINTER_INFO_2 records are laid out back to back, so each item sits size bytes
-                // after the previous one; the strings they point to live later in the same buffer.
-                int size = Marshal.SizeOf(type);
-
-                //Per ogni elemento...
-                for (int i = 0; i < (int)cReturned; i++)
+                // The second call reuses cbNeeded as both the buffer size and the out value; if
+                // printers were added between the two calls this call can fail again and the loop is
+                // skipped.
+                if (Win32.EnumPrinters(flags, null, 2, pAddr, cbNeeded, ref cbNeeded, ref cReturned))
                 {
-                    //Parsa l'informazione
-                    Win32.PRINTER_INFO_2 info = (Win32.PRINTER_INFO_2)Marshal.PtrToStructure(currentItemPtr, type);
-                    // The strings are copied into managed memory by PtrToStructure before the
-                    // buffer is freed, so the returned Printer stays valid after FreeHGlobal.
-                    yield return new Printer(info.pPrinterName, info.pPortName, info.pShareName);
+                    IntPtr currentItemPtr = pAddr;
 
-                    // ToInt64 keeps the pointer arithmetic correct on both 32- and 64-bit
-                    // processes.
-                    currentItemPtr = new IntPtr(currentItemPtr.ToInt64() + size);
+                    //Elementi letti
+                    Type type = typeof(Win32.PRINTER_INFO_2);
+                    // PRINTER_INFO_2 records are laid out back to back, so each item sits size bytes
+                    // after the previous one; the strings they point to live later in the same buffer.
+                    int size = Marshal.SizeOf(type);
+
+                    //Per ogni elemento...
+                    for (int i = 0; i < (int)cReturned; i++)
+                    {
+                        //Parsa l'informazione
+                        Win32.PRINTER_INFO_2 info = (Win32.PRINTER_INFO_2)Marshal.PtrToStructure(currentItemPtr, type);
+                        // The strings are copied into managed memory by PtrToStructure before the
+                        // buffer is freed, so the returned Printer stays valid after FreeHGlobal.
+                        yield return new Printer(info.pPrinterName, info.pPortName, info.pShareName);
+
+                        // ToInt64 keeps the pointer arithmetic correct on both 32- and 64-bit
+                        // processes.
+                        currentItemPtr = new IntPtr(currentItemPtr.ToInt64() + size);
+                    }
+
+                    //Elenco completo: l'errore qui sotto vale solo se la seconda lettura fallisce
+                    yield break;
                 }
 
-                //Libera il buffer
+                lastError = Marshal.GetLastWin32Error();
+                if (lastError != Win32.ERROR_SUCCESS)
+                    throw new Exception(lastError.ToString());
+            }
+            finally
+            {
+                //Libera il buffer, anche se il chiamante smette prima della fine
                 Marshal.FreeHGlobal(pAddr);
             }
-
-            // The buffer is only freed when the loop runs to the end; a caller that stops
-            // enumerating early leaves it allocated.
-            lastError = Marshal.GetLastWin32Error();
-            if (lastError != Win32.ERROR_SUCCESS)
-                throw new Exception(lastError.ToString());
         }
 
         /// <summary>
@@ -220,10 +226,10 @@ namespace Ixrodex.System.PrinterUtils.UsbPrint
 
             if (!Win32.DeletePrinter(result))
             {
+                Win32.ClosePrinter(result);
                 throw new Exception("Impossibile eliminare la stampante.");
             }
 
-            // The handle is closed only on success; the exception paths leave it open.
             Win32.ClosePrinter(result);
             return true;
         }
