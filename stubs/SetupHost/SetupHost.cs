@@ -15,6 +15,7 @@ using System.Threading;
 
 static class SetupHost
 {
+    private static readonly string Self = Process.GetCurrentProcess().Id.ToString();
     private static readonly string[] Steps = { "OnBeforeInstall", "Install", "OnAfterInstall", "OnCommitting", "Commit", "OnCommitted" };
 
     static int Main(string[] args)
@@ -55,7 +56,7 @@ static class SetupHost
         {
             string stat = File.ReadAllText("/proc/" + process.Id + "/stat");
             string[] fields = stat.Substring(stat.LastIndexOf(')') + 2).Split(' ');
-            return fields[0] != "Z" && fields[1] == Process.GetCurrentProcess().Id.ToString();
+            return fields[0] != "Z" && fields[1] == Self;
         }
         catch (IOException)
         {
