@@ -29,9 +29,9 @@ namespace Ixrodex.System
           // Casting a number to an enum never fails in C#. An ID with no named member is kept as a
           // bare numeric value.
           VendorId = vendorId;
-          Vendor = (global::Ixrodex.System.PrinterUtils.UsbPrint.Helpers.IsaPnpHelper.Vendor)VendorId;
+          Vendor = (IsaPnpHelper.Vendor)VendorId;
           ProductId = productId;
-          Product = (global::Ixrodex.System.PrinterUtils.UsbPrint.Helpers.IsaPnpHelper.Product)ProductId;
+          Product = (IsaPnpHelper.Product)ProductId;
           SymbolicName = symbolicName;
           PrinterPortName = printerPortName;
           IsInstalled = isInstalled;
@@ -111,11 +111,11 @@ namespace Ixrodex.System
               int nBytes;
               if (Win32.SetupDiGetDeviceInterfaceDetail(hInfoSet, ref oInterfaceData, ref oDetailData, nRequiredSize, out nBytes, IntPtr.Zero))
               {
-                string[] deviceSymbolicName = oDetailData.DevicePath.Split('#')[1].Split('&');
+                string[] deviceIdParts = oDetailData.DevicePath.Split('#')[1].Split('&');
                 // Replace is case-sensitive, so only the lowercase prefix is removed. Any other
                 // text left over makes Parse throw. For example, "1234" in hex is 4660.
-                UInt16 vendorId = (UInt16)Int32.Parse(deviceSymbolicName[0].Replace("vid_", ""), NumberStyles.HexNumber);
-                UInt16 productId = (UInt16)Int32.Parse(deviceSymbolicName[1].Replace("pid_", ""), NumberStyles.HexNumber);
+                UInt16 vendorId = (UInt16)Int32.Parse(deviceIdParts[0].Replace("vid_", ""), NumberStyles.HexNumber);
+                UInt16 productId = (UInt16)Int32.Parse(deviceIdParts[1].Replace("pid_", ""), NumberStyles.HexNumber);
                 string printerPortName = RegistryHelper.FindPortNameByDeviceSymbolicName(oDetailData.DevicePath);
                 // Devices that have no print port name are skipped.
                 if (printerPortName.Length > 0)
@@ -135,12 +135,12 @@ namespace Ixrodex.System
         /// <returns>Lista Device[] di tutti i dispositivi installati sul sistema Win32 in ordine alfabetico per nome simbolico.</returns>
         public static Device[] GetAll()
         {
-          List<Device> lstPrinters = new List<Device>();
+          List<Device> lstDevices = new List<Device>();
           foreach (var item in Enumerate())
-            lstPrinters.Add(item);
+            lstDevices.Add(item);
           // List.Sort is not stable, so devices with equal names can come out in any order.
-          lstPrinters.Sort(CompareItemsByName);
-          return lstPrinters.ToArray();
+          lstDevices.Sort(CompareItemsByName);
+          return lstDevices.ToArray();
         }
       }
     }

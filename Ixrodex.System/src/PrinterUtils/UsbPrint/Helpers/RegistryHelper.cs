@@ -45,7 +45,7 @@ namespace Ixrodex.System.PrinterUtils.UsbPrint.Helpers
         internal static string FindPrinterSubKeyNameFromDeviceSubKeyName(string deviceSubKeyName)
         {
             //Read the value of ParentIdPrefix on the device subkey; the value is present only if the device is USB
-            string parentIdPrefix = (string)Microsoft.Win32.Registry.GetValue(deviceSubKeyName, "ParentIdPrefix", string.Empty);
+            string parentIdPrefix = (string)Registry.GetValue(deviceSubKeyName, "ParentIdPrefix", string.Empty);
             // Without ParentIdPrefix the USBPRINT children cannot be matched, so the search stops
             // here.
             if (parentIdPrefix.Length == 0) return string.Empty;
@@ -62,8 +62,8 @@ namespace Ixrodex.System.PrinterUtils.UsbPrint.Helpers
                             // USBPRINT instance names begin with the parent's prefix; the first
                             // case-insensitive match wins.
                             if (parentIdPrefix.Length > printerSubKeyName.Length) continue;
-                            string str = printerSubKeyName.Substring(0, parentIdPrefix.Length);
-                            if (String.Compare(str, parentIdPrefix, true) == 0)
+                            string prefix = printerSubKeyName.Substring(0, parentIdPrefix.Length);
+                            if (String.Compare(prefix, parentIdPrefix, true) == 0)
                                 using (RegistryKey printerSubKey = printerKey.OpenSubKey(printerSubKeyName, false))
                                 {
                                     return printerSubKey.Name;
@@ -82,10 +82,10 @@ namespace Ixrodex.System.PrinterUtils.UsbPrint.Helpers
             string printerSubKeyName = FindPrinterSubKeyNameFromDeviceSubKeyName(deviceSubKeyName);
             if (printerSubKeyName.Length == 0) return string.Empty;
 
-            string printerParamtersKeyName = string.Format("{0}\\Device Parameters", printerSubKeyName);
+            string printerParametersKeyName = string.Format("{0}\\Device Parameters", printerSubKeyName);
             // The result is the full key path, so Registry.GetValue can read it directly; a
             // missing key yields null rather than the default.
-            return (string)Microsoft.Win32.Registry.GetValue(printerParamtersKeyName, "PortName", string.Empty);
+            return (string)Registry.GetValue(printerParametersKeyName, "PortName", string.Empty);
         }
     }
 }
