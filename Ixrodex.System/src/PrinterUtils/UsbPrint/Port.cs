@@ -1,6 +1,3 @@
-using Ixrodex.System.PrinterUtils.UsbPrint.Helpers;
-using Win32 = Ixrodex.System.PrinterUtils.UsbPrint.Helpers.Win32;
-
 namespace Ixrodex.System.PrinterUtils.UsbPrint
 {
     /// <summary>

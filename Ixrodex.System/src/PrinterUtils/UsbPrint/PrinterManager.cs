@@ -3,7 +3,6 @@ using System;
 using System.Diagnostics;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
-using Microsoft.Win32;
 
 namespace Ixrodex.System.PrinterUtils.UsbPrint
 {
@@ -21,8 +20,8 @@ namespace Ixrodex.System.PrinterUtils.UsbPrint
         /// <returns></returns>
         private static int CompareItemsByName(Printer item1, Printer item2)
         {
-            // Ordinal-insensitive culture compare; null names sort before any non-null name, so
-            // GetAll never throws on a printer with no name.
+            // A culture-sensitive, case-sensitive compare; null names sort before any non-null
+            // name, so GetAll never throws on a printer with no name.
             return string.Compare(item1.Name, item2.Name);
         }
 
