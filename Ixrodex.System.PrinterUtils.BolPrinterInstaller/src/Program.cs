@@ -1,5 +1,6 @@
 using System;
 using Ixrodex.System.PrinterUtils.UsbPrint;
+using Ixrodex.System.PrinterUtils.UsbPrint.Helpers;
 
 namespace Ixrodex.System.PrinterUtils.BolPrinterInstaller
 {
@@ -149,7 +150,7 @@ namespace Ixrodex.System.PrinterUtils.BolPrinterInstaller
             StartSection("Individuazione delle stampanti installate.");
             try
             {
-                foreach (Printer printer in Ixrodex.System.PrinterUtils.UsbPrint.PrinterManager.Enumerate())
+                foreach (Printer printer in PrinterManager.Enumerate())
                 {
                     Console.WriteLine(printer.Name);
                 }
@@ -170,7 +171,7 @@ namespace Ixrodex.System.PrinterUtils.BolPrinterInstaller
                 int counter = 0;
                 // Counted separately because an empty enumeration prints nothing in the loop and
                 // would otherwise leave the section blank.
-                foreach (Port printPort in Ixrodex.System.PrinterUtils.UsbPrint.PortManager.Enumerate())
+                foreach (Port printPort in PortManager.Enumerate())
                 {
                     Console.Write(printPort.Name);
                     // Ports that are not free get an "in use" suffix on the same line.
@@ -210,12 +211,12 @@ namespace Ixrodex.System.PrinterUtils.BolPrinterInstaller
             try
             {
                 int counter = 0;
-                foreach (Device device in Ixrodex.System.PrinterUtils.UsbPrint.DeviceManager.Enumerate())
+                foreach (Device device in DeviceManager.Enumerate())
                 {
                     // Only a Bol-vendor device that is not yet installed gets a queue. All such
                     // devices share the single queue name "BOLUSB", so with two matching devices
                     // the second install replaces the first.
-                    if (device.Vendor == Ixrodex.System.PrinterUtils.UsbPrint.Helpers.IsaPnpHelper.Vendor.TOSHIBA_TEC && !device.IsInstalled)
+                    if (device.Vendor == IsaPnpHelper.Vendor.TOSHIBA_TEC && !device.IsInstalled)
                     {
                         // Any existing "BOLUSB" queue is removed first so the install below starts
                         // from a known state. A failure here, for example because no such queue
@@ -231,7 +232,7 @@ namespace Ixrodex.System.PrinterUtils.BolPrinterInstaller
 
                         // The queue uses the port the device itself reports and the "Generic /
                         // Text Only" driver, the same driver the manual path uses.
-                        bool done = Ixrodex.System.PrinterUtils.UsbPrint.PrinterManager.InstallWithPrintUI("BOLUSB", device.PrinterPortName, "Generic / Text Only");
+                        bool done = PrinterManager.InstallWithPrintUI("BOLUSB", device.PrinterPortName, "Generic / Text Only");
                         if (done)
                         {
                             Console.WriteLine("completata.");
