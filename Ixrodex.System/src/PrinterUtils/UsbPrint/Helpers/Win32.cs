@@ -273,9 +273,9 @@ namespace Ixrodex.System
           /// The read, write and execute standard rights below all equal READ_CONTROL.
           /// </summary>
           internal const Int32 READ_CONTROL = 0x00020000;
-          internal const Int32 STANDARD_RIGHTS_READ = Win32.READ_CONTROL;
-          internal const Int32 STANDARD_RIGHTS_WRITE = Win32.READ_CONTROL;
-          internal const Int32 STANDARD_RIGHTS_EXECUTE = Win32.READ_CONTROL;
+          internal const Int32 STANDARD_RIGHTS_READ = READ_CONTROL;
+          internal const Int32 STANDARD_RIGHTS_WRITE = READ_CONTROL;
+          internal const Int32 STANDARD_RIGHTS_EXECUTE = READ_CONTROL;
           /// <summary>
           /// This covers the four standard rights DELETE, READ_CONTROL, WRITE_DAC and WRITE_OWNER.
           /// </summary>
@@ -285,26 +285,26 @@ namespace Ixrodex.System
           /// <summary>
           /// For example, 0x20000 | 0x2 = 0x20002.
           /// </summary>
-          internal const Int32 SERVER_READ = (Win32.STANDARD_RIGHTS_READ | Win32.SERVER_ACCESS_ENUMERATE);
-          internal const Int32 SERVER_WRITE = (Win32.STANDARD_RIGHTS_WRITE | Win32.SERVER_ACCESS_ADMINISTER | Win32.SERVER_ACCESS_ENUMERATE);
-          internal const Int32 SERVER_EXECUTE = (Win32.STANDARD_RIGHTS_EXECUTE | Win32.SERVER_ACCESS_ENUMERATE);
+          internal const Int32 SERVER_READ = (STANDARD_RIGHTS_READ | SERVER_ACCESS_ENUMERATE);
+          internal const Int32 SERVER_WRITE = (STANDARD_RIGHTS_WRITE | SERVER_ACCESS_ADMINISTER | SERVER_ACCESS_ENUMERATE);
+          internal const Int32 SERVER_EXECUTE = (STANDARD_RIGHTS_EXECUTE | SERVER_ACCESS_ENUMERATE);
           /// <summary>
           /// This works out to 0xF0000 | 0x1 | 0x2 = 0xF0003.
           /// </summary>
-          internal const Int32 SERVER_ALL_ACCESS = (Win32.STANDARD_RIGHTS_REQUIRED | Win32.SERVER_ACCESS_ADMINISTER | Win32.SERVER_ACCESS_ENUMERATE);
+          internal const Int32 SERVER_ALL_ACCESS = (STANDARD_RIGHTS_REQUIRED | SERVER_ACCESS_ADMINISTER | SERVER_ACCESS_ENUMERATE);
           internal const Int32 PRINTER_ACCESS_ADMINISTER = 0x00000004;
           internal const Int32 PRINTER_ACCESS_USE = 0x00000008;
           /// <summary>
           /// This works out to 0x20000 | 0x8 = 0x20008.
           /// </summary>
-          internal const Int32 PRINTER_READ = (Win32.STANDARD_RIGHTS_READ | Win32.PRINTER_ACCESS_USE);
-          internal const Int32 PRINTER_WRITE = (Win32.STANDARD_RIGHTS_WRITE | Win32.PRINTER_ACCESS_USE);
-          internal const Int32 PRINTER_EXECUTE = (Win32.STANDARD_RIGHTS_EXECUTE | Win32.PRINTER_ACCESS_USE);
+          internal const Int32 PRINTER_READ = (STANDARD_RIGHTS_READ | PRINTER_ACCESS_USE);
+          internal const Int32 PRINTER_WRITE = (STANDARD_RIGHTS_WRITE | PRINTER_ACCESS_USE);
+          internal const Int32 PRINTER_EXECUTE = (STANDARD_RIGHTS_EXECUTE | PRINTER_ACCESS_USE);
           /// <summary>
           /// This works out to 0xF0000 | 0x4 | 0x8 = 0xF000C. It includes DELETE, which a handle
           /// passed to DeletePrinter needs.
           /// </summary>
-          internal const Int32 PRINTER_ALL_ACCESS = (Win32.STANDARD_RIGHTS_REQUIRED | Win32.PRINTER_ACCESS_ADMINISTER | Win32.PRINTER_ACCESS_USE);
+          internal const Int32 PRINTER_ALL_ACCESS = (STANDARD_RIGHTS_REQUIRED | PRINTER_ACCESS_ADMINISTER | PRINTER_ACCESS_USE);
           /// <summary>
           /// This is 122 in decimal. GetLastError reports it when a size probe is given a buffer
           /// that is too small.
